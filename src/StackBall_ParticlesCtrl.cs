@@ -1,0 +1,54 @@
+using Timers;
+using UnityEngine;
+
+/// <summary>
+/// 碰撞表面的水渍效果
+/// </summary>
+public class StackBall_ParticlesCtrl : MonoBehaviour {
+
+    #region 私有变量
+
+    /// <summary>
+    /// 隐藏时间
+    /// </summary>
+    public float hideTime;
+    public Timer timer;
+    /// <summary>
+    /// 物体颜色
+    /// </summary>
+    Color color;
+
+    #endregion
+
+    /// <summary>
+    /// The fade always starts from the colour the material has when enabled.
+    /// </summary>
+    void OnEnable() {
+        color = GetComponent<MeshRenderer>().material.color;
+        // The timer is kept so StackBall_FloorCol can cancel it when it returns the stain early.
+        timer = TimersManager.Instance.SetTimer(this, hideTime, () => {
+            InitialParticles();
+        });
+    }
+    void Update() {
+        // Alpha drops 0.2 per second, so only about 0.3 of it is gone by the time hideTime reaches
+        // 1.5 s.
+        color.a -= 0.2f * Time.deltaTime;
+        GetComponent<MeshRenderer>().material.color = color;
+    }
+    #region 回收物体
+
+    /// <summary>
+    /// 回收物体方法
+    /// </summary>
+    public void InitialParticles() {
+        // Reparents first, so a floor that is still looping over its children sees this stain
+        // leave.
+        transform.SetParent(GameObject.Find("ParticlesPool").transform);
+        PathologicalGames.SpawnPool FloorPool = PathologicalGames.PoolManager.Pools["Particles"];
+        if (FloorPool.IsSpawned(transform)) {
+            FloorPool.Despawn(transform);
+        }
+    }
+    #endregion
+}

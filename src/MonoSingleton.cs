@@ -13,14 +13,14 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
         get
         {
             // The lazy path makes a new GameObject when no instance exists. It is called _name
-            // because the static field is never assigned.
+            // because the static field is never assigned. Adding the component runs Awake, which
+            // runs Init.
             if (_instance == null)
             {
                 lock (_sysLock)
                 {
                     _instance = new GameObject(_name, typeof(T)).GetComponent<T>();
                     _instance.name = string.Format("[{0}]", typeof(T));
-                    _instance.Init();
                 }
             }
             return _instance;

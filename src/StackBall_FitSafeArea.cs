@@ -9,8 +9,8 @@ public class StackBall_FitSafeArea : MonoBehaviour
         lygame.Rect rect = lygame.GaltaBex.getSafeInsets();
         // The insets pull both corners inward. This runs once in Start and does not track later
         // changes.
-        this._selfRect.offsetMax -= new Vector2(rect.left, rect.top);
-        this._selfRect.offsetMin += new Vector2(rect.right, rect.bottom);
+        this._selfRect.offsetMax -= new Vector2(rect.right, rect.top);
+        this._selfRect.offsetMin += new Vector2(rect.left, rect.bottom);
     }
     private struct SafeArea
     {

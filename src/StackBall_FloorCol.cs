@@ -66,7 +66,8 @@ public class StackBall_FloorCol : MonoBehaviour {
     public void Initial(bool isPlaiyerAlive) {
         // Looked up on every call because Initial can run before anything else has set the pool.
         FloorPool = PathologicalGames.PoolManager.Pools["Floors"];
-        isUsed = false;
+        // Used until InitFloor puts it back, so a smashed floor cannot score twice.
+        isUsed = true;
         // When the ball smashes a floor, the reset waits 0.3 s so the flying pieces can be seen.
         // Otherwise the floor resets at once.
         if (isPlaiyerAlive) {
@@ -85,6 +86,7 @@ public class StackBall_FloorCol : MonoBehaviour {
         transform.position = Vector3.zero;
         transform.rotation = Quaternion.Euler(0, 0, 0);
         transform.localScale = Vector3.one;
+        isUsed = false;
         // Each loop index must line up with the arrays filled in Awake, so the child count and
         // order must not change after Awake.
         for (int i = 0; i < transform.childCount; i++) {

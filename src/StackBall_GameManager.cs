@@ -31,6 +31,9 @@ public class StackBall_GameManager : MonoSingleton<StackBall_GameManager>
         // The best score is merged before currentCount is touched. The count is reset only on a
         // Fail restart or in OnEndGame.
         data.maxScore = Mathf.Max(data.maxScore, Singleton<StackBall_DataManager>.Instance.currentCount);
+        // Assign first, because SaveByJson serializes the manager's data, not this copy, and the
+        // panels shown below read the manager's data.
+        Singleton<StackBall_DataManager>.Instance.data = data;
 
         switch (type)
         {
@@ -53,8 +56,6 @@ public class StackBall_GameManager : MonoSingleton<StackBall_GameManager>
             default:
                 break;
         }
-        // Assign first, because SaveByJson serializes the manager's data, not this copy.
-        Singleton<StackBall_DataManager>.Instance.data = data;
         Singleton<StackBall_DataManager>.Instance.SaveByJson();
         player_ball.GetComponent<BallControl>().isPlaying = false;
     }

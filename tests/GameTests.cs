@@ -78,6 +78,15 @@ public class GameTests : Launch
     }
 
     [Fact]
+    public void ASmashedFloorScoresOnce()
+    {
+        Transform floor = Floors[0];
+        Ball.gameObject.SendMessage("OnTriggerEnter", floor.GetChild(0).GetComponent<Collider>());
+        Ball.gameObject.SendMessage("OnTriggerEnter", floor.GetChild(1).GetComponent<Collider>());
+        Assert.Equal(1, Data.currentCount);
+    }
+
+    [Fact]
     public void ReleasedBallBouncesAndItsWaterStainGoesBackAfterHideTime()
     {
         Paint("color");
@@ -139,6 +148,7 @@ public class GameTests : Launch
         string screen = Game.Run("hold 12");
         Assert.Contains("currentLvTxt: 1", screen);
         Assert.Contains("countTxt: 150", screen);
+        Assert.Contains("maxScoreTxt: 最佳分数:150", screen);
         Assert.Equal(2, Data.ReadJsonData().currentLv);
         screen = Game.Run("tap nextBtn");
         Assert.Contains("txtCurrentLv: 2", screen);
@@ -195,10 +205,10 @@ public class GameTests : Launch
     [Fact]
     public void SafeAreaInsetsPullTheUiRootIn()
     {
-        GaltaBex.safeInsets = new lygame.Rect { left = 20, top = 40, right = 20, bottom = 30 };
+        GaltaBex.safeInsets = new lygame.Rect { left = 10, top = 40, right = 20, bottom = 30 };
         LoadGame(new StackBall_GameData());
         var root = (RectTransform)Find<StackBall_FitSafeArea>().transform;
-        Assert.Equal((20f, 30f), (root.offsetMin.x, root.offsetMin.y));
+        Assert.Equal((10f, 30f), (root.offsetMin.x, root.offsetMin.y));
         Assert.Equal((-20f, -40f), (root.offsetMax.x, root.offsetMax.y));
     }
 

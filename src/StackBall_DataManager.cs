@@ -14,9 +14,9 @@ public class StackBall_DataManager : Singleton<StackBall_DataManager>
     private string defaultJsonPath;
     protected override void Init()
     {
-        data = new StackBall_GameData();
         userData = new StackBall_UserData();
         defaultJsonPath = Application.persistentDataPath + "/" + "game_Data.json";
+        data = ReadJsonData();
         Debug.Log(defaultJsonPath);
     }
     protected override void UnInit()

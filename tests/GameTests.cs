@@ -197,6 +197,13 @@ public class GameTests : Launch
     }
 
     [Fact]
+    public void TheMenuShowsTheSavedLevelBeforeAnyRoundHasEnded()
+    {
+        LoadGame(new StackBall_GameData { currentLv = 7, maxScore = 40 });
+        Assert.Contains("currentLvTxt: 第7关", Game.Run("tap backBtn"));
+    }
+
+    [Fact]
     public void BackKeyConfirmsTheExitDialogAndQuits()
     {
         Assert.Equal("quit", Game.Run("back"));

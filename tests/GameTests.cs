@@ -80,6 +80,7 @@ public class GameTests : Launch
     [Fact]
     public void ASmashedFloorScoresOnce()
     {
+        Paint("color");
         Transform floor = Floors[0];
         Ball.gameObject.SendMessage("OnTriggerEnter", floor.GetChild(0).GetComponent<Collider>());
         Ball.gameObject.SendMessage("OnTriggerEnter", floor.GetChild(1).GetComponent<Collider>());

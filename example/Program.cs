@@ -55,8 +55,9 @@ public static class Game
         float seconds = words.Length > 1 && float.TryParse(words[1], out float s) ? s : 0;
         switch (verb)
         {
-            case "hold" when Find<BallControl>() != null:
+            case "hold":
                 BallControl ball = Find<BallControl>();
+                if (ball == null) return "nothing to hold on this screen";
                 ball.OnButtonDown();
                 Wait(seconds);
                 ball.OnButtonUp();

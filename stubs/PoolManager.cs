@@ -25,7 +25,7 @@ namespace PathologicalGames
 
         public Transform Spawn(string prefabName)
         {
-            int index = despawned.FindIndex(d => d.prefab == prefabName && d.instance != null);
+            int index = despawned.FindIndex(d => d.prefab == prefabName);
             Transform instance;
             if (index >= 0)
             {

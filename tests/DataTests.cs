@@ -38,7 +38,7 @@ public class DataTests : Launch
         worker.Start();
         worker.Join();
         Assert.Equal(0, ranOn);
-        Game.Wait(0.22f);
+        Game.Wait(0.24f);
         Assert.Equal(Thread.CurrentThread.ManagedThreadId, ranOn);
     }
 

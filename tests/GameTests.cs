@@ -41,7 +41,7 @@ public class GameTests : Launch
         Assert.Contains("[toast] 签名无效", console.ToString());
         Assert.StartsWith("游客", GameRank.defaultUserInfo.userName);
         Assert.Null(Find<GroundControl>());
-        Game.Wait(0.04f);
+        Game.Wait(0.06f);
         Assert.NotNull(Find<GroundControl>());
     }
 

@@ -46,9 +46,8 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
     }
     private void OnDestroy()
     {
-        // Any destroyed copy that reaches here clears the shared instance, including a duplicate
-        // removed in Awake.
-        if (_instance != null)
+        // Only the live instance clears the shared one; a duplicate removed in Awake leaves it.
+        if (_instance == this)
         {
             UnInit();
             _instance = null;

@@ -27,7 +27,6 @@ public class StackBall_GameLoder : MonoBehaviour
             //初始化失败
             GaltaBex.showToast("签名无效");
         }
-        Init();
         Invoke("LoadNextScence", delaty);
 
     }

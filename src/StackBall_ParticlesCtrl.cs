@@ -17,14 +17,22 @@ public class StackBall_ParticlesCtrl : MonoBehaviour {
     /// 物体颜色
     /// </summary>
     Color color;
+    /// <summary>
+    /// 初始颜色
+    /// </summary>
+    Color startColor;
 
     #endregion
 
+    void Awake() {
+        startColor = GetComponent<MeshRenderer>().material.color;
+    }
     /// <summary>
-    /// The fade always starts from the colour the material has when enabled.
+    /// The fade always starts from the colour the material had when the stain was made, so a reused
+    /// stain is not fainter.
     /// </summary>
     void OnEnable() {
-        color = GetComponent<MeshRenderer>().material.color;
+        color = startColor;
         // The timer is kept so StackBall_FloorCol can cancel it when it returns the stain early.
         timer = TimersManager.Instance.SetTimer(this, hideTime, () => {
             InitialParticles();

@@ -138,7 +138,7 @@ public class StackBall_PlayerBall : MonoBehaviour {
                 }
             }
         }
-        else if (other.tag == "Ground") {
+        else if (other.tag == "Ground" && !isGameOver) {
             // The last ground is a trigger too, so both this path and OnCollisionEnter can end the
             // level. isGameOver stops the win from being reported twice.
             transform.position = new Vector3(transform.position.x, transform.position.y + 0.2f, transform.position.z);

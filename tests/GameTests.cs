@@ -105,6 +105,8 @@ public class GameTests : Launch
         Assert.False(stain.gameObject.activeSelf);
         Assert.Equal("ParticlesPool", stain.parent.name);
         Assert.Equal(150, Floors.Length);
+        for (int frame = 0; frame < 100 && !stain.gameObject.activeSelf; frame++) Game.Wait(Game.Frame);
+        Assert.InRange(stain.GetComponent<MeshRenderer>().material.color.a, 0.99f, 1f);
     }
 
     [Fact]
@@ -150,6 +152,8 @@ public class GameTests : Launch
         Assert.Contains("currentLvTxt: 1", screen);
         Assert.Contains("countTxt: 150", screen);
         Assert.Contains("maxScoreTxt: 最佳分数:150", screen);
+        Assert.Equal(2, Data.ReadJsonData().currentLv);
+        Ball.gameObject.SendMessage("OnTriggerEnter", Find<GroundControl>().ground.GetComponent<Collider>());
         Assert.Equal(2, Data.ReadJsonData().currentLv);
         screen = Game.Run("tap nextBtn");
         Assert.Contains("txtCurrentLv: 2", screen);
@@ -208,6 +212,14 @@ public class GameTests : Launch
     public void BackKeyConfirmsTheExitDialogAndQuits()
     {
         Assert.Equal("quit", Game.Run("back"));
+    }
+
+    [Fact]
+    public void ADuplicateSingletonLeavesTheLiveOne()
+    {
+        StackBall_GameManager live = StackBall_GameManager.Instance;
+        new GameObject("copy").AddComponent<StackBall_GameManager>();
+        Assert.Same(live, StackBall_GameManager.Instance);
     }
 
     [Fact]

@@ -37,7 +37,7 @@ public class GroundControl : MonoSingleton<GroundControl> {
     /// 改变颜色层数
     /// </summary>
     public int changeStackNum = 10;
-    private float hight;
+    private float height;
     private float angle;
 
     private Transform poolManager;
@@ -56,10 +56,10 @@ public class GroundControl : MonoSingleton<GroundControl> {
     /// behind.
     /// </summary>
     protected override void Init() {
-        InitFoolrs();
-        // With 150 floors stepping down 0.5 each, hight ends at -75, one step below the lowest
+        InitFloors();
+        // With 150 floors stepping down 0.5 each, height ends at -75, one step below the lowest
         // floor at -74.5.
-        ground.position = new Vector3(0, hight, 0);
+        ground.position = new Vector3(0, height, 0);
         AudioManager.Instance.PlayMusic(2, true);
     }
     void Update() {
@@ -74,7 +74,7 @@ public class GroundControl : MonoSingleton<GroundControl> {
     /// <summary>
     /// 生成地面方法
     /// </summary>
-    public void InitFoolrs() {
+    public void InitFloors() {
         data = Singleton<StackBall_DataManager>.Instance.ReadJsonData();
         // The stack prefab chosen for a level is stored per level, so replaying that level
         // rebuilds the same layout.
@@ -91,7 +91,7 @@ public class GroundControl : MonoSingleton<GroundControl> {
         index = Random.Range(1, 6);
         imgBg.sprite = Resources.Load<Sprite>("Prefabs/BJ/bg" + index);
         caidai.Stop();
-        hight = 0;
+        height = 0;
         angle = 0;
         // Each floor sits 0.5 lower and is turned 3 degrees further than the one above, which
         // makes the spiral.
@@ -99,9 +99,9 @@ public class GroundControl : MonoSingleton<GroundControl> {
             Transform floor = PoolManager.Pools["Floors"].Spawn(stackName);
             floor.name = "Floor" + i;
             floor.parent = transform;
-            floor.position = new Vector3(0, hight, 0);
+            floor.position = new Vector3(0, height, 0);
             floor.rotation = Quaternion.Euler(0, angle, 0);
-            hight -= 0.5f;
+            height -= 0.5f;
             angle -= 3f;
             foreach (Transform tran in floor.transform) {
                 if (tran.tag == "black") {
@@ -157,12 +157,12 @@ public class GroundControl : MonoSingleton<GroundControl> {
         byte br = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
         byte bg = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
         byte bb = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
-        byte cc = byte.Parse(hex.Substring(6, 2), NumberStyles.HexNumber);
+        byte ba = byte.Parse(hex.Substring(6, 2), NumberStyles.HexNumber);
 
         float r = br / 255f;
         float g = bg / 255f;
         float b = bb / 255f;
-        float alpha = cc / 255f;
+        float alpha = ba / 255f;
 
         return new Color(r, g, b, alpha);
     }

@@ -9,7 +9,7 @@ public class StackBall_FloorCol : MonoBehaviour {
     #region 私有变量
 
     /// <summary>
-    /// 粒子池
+    /// 地面池
     /// </summary>
     private PathologicalGames.SpawnPool FloorPool;
     /// <summary>
@@ -63,14 +63,14 @@ public class StackBall_FloorCol : MonoBehaviour {
     /// <summary>
     /// 初始化地面方法
     /// </summary>
-    public void Initial(bool isPlaiyerAlive) {
+    public void Initial(bool isPlayerAlive) {
         // Looked up on every call because Initial can run before anything else has set the pool.
         FloorPool = PathologicalGames.PoolManager.Pools["Floors"];
         // Used until InitFloor puts it back, so a smashed floor cannot score twice.
         isUsed = true;
         // When the ball smashes a floor, the reset waits 0.3 s so the flying pieces can be seen.
         // Otherwise the floor resets at once.
-        if (isPlaiyerAlive) {
+        if (isPlayerAlive) {
             TimersManager.Instance.SetTimer(this, 0.3f, () => {
                 InitFloor();
             });

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class StackBall_GameLoder : MonoBehaviour
 {
-    float delaty = .3f;
+    float delay = .3f;
     void Awake()
     {
         Screen.orientation = ScreenOrientation.Portrait;
@@ -27,7 +27,7 @@ public class StackBall_GameLoder : MonoBehaviour
             //初始化失败
             GaltaBex.showToast("签名无效");
         }
-        Invoke("LoadNextScence", delaty);
+        Invoke("LoadNextScence", delay);
 
     }
     private void Start()

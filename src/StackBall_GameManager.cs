@@ -74,7 +74,7 @@ public class StackBall_GameManager : MonoSingleton<StackBall_GameManager>
                 Singleton<StackBall_DataManager>.Instance.currentCount = 0;
             }
         }
-       MonoSingleton<GroundControl>.Instance.InitFoolrs();
+       MonoSingleton<GroundControl>.Instance.InitFloors();
         player_ball.GetComponent<BallControl>().InitData();
         GamePanel.SetActive(true);
 

@@ -53,9 +53,9 @@ public class StackBall_ParticlesCtrl : MonoBehaviour {
         // Reparents first, so a floor that is still looping over its children sees this stain
         // leave.
         transform.SetParent(GameObject.Find("ParticlesPool").transform);
-        PathologicalGames.SpawnPool FloorPool = PathologicalGames.PoolManager.Pools["Particles"];
-        if (FloorPool.IsSpawned(transform)) {
-            FloorPool.Despawn(transform);
+        PathologicalGames.SpawnPool particlesPool = PathologicalGames.PoolManager.Pools["Particles"];
+        if (particlesPool.IsSpawned(transform)) {
+            particlesPool.Despawn(transform);
         }
     }
     #endregion

@@ -82,7 +82,7 @@ public class StackBall_PlayerBall : MonoBehaviour {
     public static float pitch = 1;
     #endregion
     private StackBall_GameData data;
-    private float aTX_Time;
+    private float lastBounceTime;
     #region 基础回调方法
 
     void Awake() {
@@ -169,7 +169,7 @@ public class StackBall_PlayerBall : MonoBehaviour {
         }
         // Bounce effects and velocity resets are limited to one every 0.2 s, so repeated contacts
         // do not stack stains or sounds.
-        if (Time.time - aTX_Time > 0.2f) {
+        if (Time.time - lastBounceTime > 0.2f) {
             ContactPoint contact = collision.contacts[0];  //取得碰撞点的数据
             Vector3 pos = new Vector3(contact.point.x, contact.point.y + 0.048f, contact.point.z);
             // Sets the ball 0.45 above the contact point before bouncing, so it does not sink into
@@ -191,7 +191,7 @@ public class StackBall_PlayerBall : MonoBehaviour {
             if (data.isShake) {
                 welvabex.LyGames.vibrate(10);
             }
-            aTX_Time = Time.time;
+            lastBounceTime = Time.time;
         }
     }
     #endregion

@@ -27,10 +27,10 @@ public class LyThread
             if (mainThread == null)
             {
                 Thread thread = Thread.CurrentThread;
-                System.Threading.ApartmentState appState = thread.GetApartmentState();
+                ApartmentState appState = thread.GetApartmentState();
                 // Only a non-MTA, non-pool thread with managed id 1 is accepted as the main
                 // thread. Otherwise mainThread stays null and every dispatch is queued.
-                if (appState == System.Threading.ApartmentState.MTA || thread.ManagedThreadId > 1 || thread.IsThreadPoolThread)
+                if (appState == ApartmentState.MTA || thread.ManagedThreadId > 1 || thread.IsThreadPoolThread)
                 {
                     Debug.Log("Trying to Init a WorkerThread as the MainThread! ");
                 }

@@ -46,9 +46,7 @@ public class StackBall_DataManager : Singleton<StackBall_DataManager>
             string jsonStr = reader.ReadToEnd();
             reader.Close();
 
-            StackBall_GameData baseData = JsonMapper.ToObject<StackBall_GameData>(jsonStr);
-
-            return baseData;
+            return JsonMapper.ToObject<StackBall_GameData>(jsonStr);
         }
         else
         {
@@ -77,9 +75,7 @@ public class StackBall_DataManager : Singleton<StackBall_DataManager>
             string jsonStr = reader.ReadToEnd();
             reader.Close();
 
-            StackBall_UserData baseData = JsonMapper.ToObject<StackBall_UserData>(jsonStr);
-
-            return baseData;
+            return JsonMapper.ToObject<StackBall_UserData>(jsonStr);
         }
         else
         {

@@ -43,7 +43,7 @@ public class StackBall_PassPanel : MonoBehaviour {
     private void OnEnable() {
         data = Singleton<StackBall_DataManager>.Instance.data;
         currentLvTxt.text = data.currentLv + "";
-        maxScoreTxt.text = maxScoreTxt.text = "最佳分数:" + data.maxScore;
+        maxScoreTxt.text = "最佳分数:" + data.maxScore;
         // currentCount counts every floor smashed this run, including while invincible, and is
         // shown as the score.
         countTxt.text = Singleton<StackBall_DataManager>.Instance.currentCount + "";

@@ -6,15 +6,11 @@ public class StackBall_ResManager : Singleton<StackBall_ResManager> {
     /// <param name="name"></param>
     /// <returns></returns>
     public GameObject LoadeGameObjectPrefabs(string name) {
-        GameObject temp = null;
         // Path is relative to a Resources folder. A missing asset gives null instead of an error.
-        temp = Resources.Load<GameObject>("Prefabs/" + name);
-        return temp;
+        return Resources.Load<GameObject>("Prefabs/" + name);
     }
     public Material LoadeMaterial(string name) {
-        Material temp = null;
-        temp = Resources.Load<Material>("Materials/" + name);
-        return temp;
+        return Resources.Load<Material>("Materials/" + name);
     }
     /// <summary>
     /// 加载数据配置
